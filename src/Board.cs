@@ -71,12 +71,11 @@ public class Board : MonoBehaviour, IPointerClickHandler {
         this.cellSize.y = bounds.size.y / Board.CELL_COUNT;
         this.basePos.x = this.gameObject.transform.position.x - bounds.size.x / 2;
         this.basePos.y = this.gameObject.transform.position.y - bounds.size.y / 2;
-        // Must come after CacheCharaNames and the bounds maths, since SetPointer reads
-        // charaNameMap, cellSize and basePos.
-        this.SetPointer(this.currentPos);
-
-        // Runs last because GetNumberRect places cell objects using cellSize and basePos.
+        // Comes after the bounds maths because GetNumberRect places cell objects using cellSize and basePos.
         LoadQuestion();
+
+        // Runs last, since SetPointer reads charaNameMap, cellSize, basePos and the loaded cell values.
+        this.SetPointer(this.currentPos);
     }
 
     void Update() {
