@@ -71,10 +71,12 @@ public class Board : MonoBehaviour, IPointerClickHandler {
         this.cellSize.y = bounds.size.y / Board.CELL_COUNT;
         this.basePos.x = this.gameObject.transform.position.x - bounds.size.x / 2;
         this.basePos.y = this.gameObject.transform.position.y - bounds.size.y / 2;
-        // Comes after the bounds maths because GetNumberRect places cell objects using cellSize and basePos.
+        // Comes after the bounds maths because GetNumberRect places cell objects using cellSize and
+        // basePos.
         LoadQuestion();
 
-        // Runs last, since SetPointer reads charaNameMap, cellSize, basePos and the loaded cell values.
+        // Must come after CacheCharaNames, the bounds maths and LoadQuestion, since SetPointer reads
+        // charaNameMap, cellSize, basePos and the cell values.
         this.SetPointer(this.currentPos);
     }
 
