@@ -66,7 +66,11 @@ namespace UnityEngine {
         }
 
         public T AddComponent<T>() where T : Component {
-            var component = (T)Activator.CreateInstance(typeof(T));
+            return (T)this.AddComponent(typeof(T));
+        }
+
+        private Component AddComponent(Type type) {
+            var component = (Component)Activator.CreateInstance(type);
             component.gameObject = this;
             this.components.Add(component);
             return component;
@@ -92,9 +96,7 @@ namespace UnityEngine {
             copy.activeSelf = this.activeSelf;
             copy.transform.SetParent(parent);
             foreach (Component component in this.components.Skip(1)) {
-                var added = (Component)Activator.CreateInstance(component.GetType());
-                added.gameObject = copy;
-                copy.components.Add(added);
+                copy.AddComponent(component.GetType());
             }
             foreach (Transform child in this.transform.children) {
                 child.gameObject.Clone(copy.transform);
