@@ -166,6 +166,13 @@ public static class Program {
         return sprite == null ? "none" : sprite.name.Replace("Sprites/block/", "").Replace("Sprites/", "");
     }
 
+    /// <summary>
+    /// The column and row under a world position: the board is 9 units wide at the origin, row 0 on top.
+    /// </summary>
+    private static (int, int) CellAt(Vector3 position) {
+        return ((int)Math.Floor(position.x + 4.5f), (int)Math.Floor(4.5f - position.y));
+    }
+
     private static bool Active(string name, int child) {
         return objects[name].transform.GetChild(child).gameObject.activeSelf;
     }
@@ -180,8 +187,7 @@ public static class Program {
         var marks = new List<string>();
         foreach (NumberRect rect in UnityEngine.Object.FindObjectsOfType<NumberRect>()) {
             Transform cell = rect.transform;
-            int x = (int)Math.Floor(cell.position.x + 4.5f);
-            int y = (int)Math.Floor(4.5f - cell.position.y);
+            (int x, int y) = CellAt(cell.position);
             var value = rect.GetComponent<SpriteRenderer>();
             grid[x, y] = (value.enabled ? SpriteName(value.sprite) : "  .  ")
                 + (cell.GetChild(0).gameObject.activeSelf ? "*" : " ") + (cell.GetChild(1).gameObject.activeSelf ? "#" : " ");
@@ -194,8 +200,8 @@ public static class Program {
             Console.WriteLine(string.Join(" ", Enumerable.Range(0, 9).Select(x => grid[x, y])));
         }
         marks.ForEach(Console.WriteLine);
-        Vector3 pointer = objects["Pointer"].transform.position;
-        Console.WriteLine("pointer: " + Math.Floor(pointer.x + 4.5f) + "," + Math.Floor(4.5f - pointer.y));
+        (int pointerX, int pointerY) = CellAt(objects["Pointer"].transform.position);
+        Console.WriteLine("pointer: " + pointerX + "," + pointerY);
         Console.WriteLine("name: " + objects["CharaName"].GetComponent<Text>().text);
         var complete = Enumerable.Range(1, 9).Where(i => objects["Complete" + i].GetComponent<Image>().enabled);
         Console.WriteLine("complete: " + string.Join(" ", complete));
