@@ -360,16 +360,19 @@ public class Board : MonoBehaviour, IPointerClickHandler {
     /// </summary>
     public void SaveSuspendData() {
         string suspendDataStr = string.Empty;
+        // A cell with only pencil marks holds 0, so marks alone leave the grid equal to the question.
+        bool isExistTemp = false;
         for (int y = 0; y < CELL_COUNT; y++) {
             for (int x = 0; x < CELL_COUNT; x++) {
                 int no = this.numbers[x, y];
                 suspendDataStr += no.ToString();
+                isExistTemp |= this.GetNumberRect(x, y).GetTempData().Contains("true");
             }
         }
 
         string stageId = Data.instance.stageId.ToString();
         string question = JsonUtils.GetQuestion(stageId);
-        if (question.Equals(suspendDataStr)) {
+        if (question.Equals(suspendDataStr) && !isExistTemp) {
             Debug.Log("初期データと同じため保存しません。");
             return;
         }

@@ -20,7 +20,10 @@ public class CharaTo : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        this.Init();
+        // SetCharaImage may have run Init already; a second Init would hide the character it set.
+        if (this.chara == null) {
+            this.Init();
+        }
         this.isInitialized = true;
     }
 

@@ -114,6 +114,9 @@ public class JobTests {
         Assert.Equal("01/04  ", Cell(shown, 2, 0));
         Assert.Contains("marks 3,0: 2\n", shown);
         Assert.Equal("\n\n", Play("press Prefs GetSuspendData 1", "press Prefs GetSuspendTempData 1"));
+        // Pencil marks alone leave the values equal to the question, and are kept all the same.
+        Play("toggle InputMode", "tap 250 850", "press Board SetNumber 2", "press Board SaveSuspendData");
+        Assert.Contains("marks 2,0: 2\n", Play("scene Stage 1", "show"));
     }
 
     [Fact]
