@@ -91,8 +91,7 @@ public class CharaEditManager : MonoBehaviour {
         // From
         for (int i = 1; i <= 9; i++) {
             if (!this.charaFromMap.ContainsKey(i)) {
-                var fromObj = GameObject.Find("No" + i).GetComponent<CharaFrom>();
-                this.charaFromMap[i] = fromObj;
+                this.charaFromMap[i] = GameObject.Find("No" + i).GetComponent<CharaFrom>();
             }
             if (this.charaFromMap[i].IsInitialized()) {
                 initializedCount++;
@@ -102,8 +101,7 @@ public class CharaEditManager : MonoBehaviour {
         // To
         for (int i = 1; i <= REPLACED_CHARA_COUNT; i++) {
             if (!this.charaToMap.ContainsKey(i)) {
-                var fromObj = GameObject.Find("Chara" + i).GetComponent<CharaTo>();
-                this.charaToMap[i] = fromObj;
+                this.charaToMap[i] = GameObject.Find("Chara" + i).GetComponent<CharaTo>();
             }
             if (this.charaToMap[i].IsInitialized()) {
                 initializedCount++;
@@ -112,16 +110,14 @@ public class CharaEditManager : MonoBehaviour {
 
         Debug.Log("Initialized count = [" + initializedCount + "]");
 
-        // 21 is 9 slots plus the 12 candidates (REPLACED_CHARA_COUNT), so changing either count
-        // means changing this total.
-        return initializedCount == 21;
+        return initializedCount == 9 + REPLACED_CHARA_COUNT;
     }
 
     private void SetupCharaFrom(){
         for (int i = 1; i <= 9; i++) {
             var charaStock = Prefs.instance.GetSelectedChara(i);
-            string groupId = (string)charaStock[0];
-            string charaId = (string)charaStock[1];
+            string groupId = charaStock[0];
+            string charaId = charaStock[1];
             var charaFrom = this.charaFromMap[i];
             charaFrom.SetCharaImage(groupId, charaId);
         }
@@ -268,8 +264,8 @@ public class CharaEditManager : MonoBehaviour {
 
         for (int i = 1; i <= 9; i++) {
             var charaStock = Prefs.instance.GetSelectedChara(i);
-            string fromGroupId = (string)charaStock[0];
-            string fromCharaId = (string)charaStock[1];
+            string fromGroupId = charaStock[0];
+            string fromCharaId = charaStock[1];
 
             if (toGroupId.Equals(fromGroupId) && toCharaId.Equals(fromCharaId)) {
                 return false;

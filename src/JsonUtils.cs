@@ -9,8 +9,7 @@ public class JsonUtils {
 
 	public static JSONNode GetStageJson(){
 		var data = Resources.Load<TextAsset>("Data/stage");
-		var json = JSON.Parse(data.text);
-		return json;
+		return JSON.Parse(data.text);
 	}
 
 	/// <summary>
