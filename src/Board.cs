@@ -92,12 +92,12 @@ public class Board : MonoBehaviour, IPointerClickHandler {
         this.charaNameMap[0] = string.Empty;
         for (int i = 1; i <= 9; i++) {
             var charaStock = Prefs.instance.GetSelectedChara(i);
-            string groupId = (string)charaStock[0];
-            string charaId = (string)charaStock[1];
+            string groupId = charaStock[0];
+            string charaId = charaStock[1];
             var json = JsonUtils.GetCharaJson(groupId);
             for (int j = 0; j < json.Count; j++) {
-                string cId = (string)json[j][0];
-                string cName = (string)json[j][1];
+                string cId = json[j][0];
+                string cName = json[j][1];
                 if (charaId.Equals(cId)) {
                     this.charaNameMap[i] = cName;
                     break;
@@ -120,7 +120,7 @@ public class Board : MonoBehaviour, IPointerClickHandler {
         string suspendData = Prefs.instance.GetSuspendData(stageId);
         string suspendTempData = Prefs.instance.GetSuspendTempData(stageId);
 
-        SimpleJSON.JSONNode n = SimpleJSON.JSONNode.Parse(suspendTempData);
+        SimpleJSON.JSONNode suspendTempJson = SimpleJSON.JSONNode.Parse(suspendTempData);
 
         Debug.Log("suspendData=" + suspendData);
         Debug.Log("suspendTempData=" + suspendTempData);
@@ -129,13 +129,13 @@ public class Board : MonoBehaviour, IPointerClickHandler {
             int x = p % Board.CELL_COUNT;
             int y = p / Board.CELL_COUNT;
 
-            int n1 = int.Parse(question.Substring(p, 1));
-            this.numbers[x, y] = n1;
+            int no = int.Parse(question.Substring(p, 1));
+            this.numbers[x, y] = no;
 
-            int n2 = int.Parse(answer.Substring(p, 1));
-            this.answerNumbers[x, y] = n2;
+            int answerNo = int.Parse(answer.Substring(p, 1));
+            this.answerNumbers[x, y] = answerNo;
 
-            if (n1 != 0) {
+            if (no != 0) {
                 this.fixNumbers[x, y] = Board.FIXED;
                 NumberRect rect = this.GetNumberRect(x, y);
                 rect.SetFixed();
@@ -143,32 +143,32 @@ public class Board : MonoBehaviour, IPointerClickHandler {
 
                 // Saved progress is applied only to cells that are not givens.
                 if (0 < suspendData.Length) {
-                    n1 = int.Parse(suspendData.Substring(p, 1));
-                    this.numbers[x, y] = n1;
+                    no = int.Parse(suspendData.Substring(p, 1));
+                    this.numbers[x, y] = no;
 
                     // 仮置きデータがあるかどうか
-                    bool isExistNumber = false;
+                    bool isExistTemp = false;
                     // Pencil marks are restored only when the saved value is 0. The temp JSON maps
                     // the cell index to an object with keys "1".."9".
-                    if (n1 == 0) {
-                        var obj = n[p.ToString()].AsObject;
+                    if (no == 0) {
+                        var obj = suspendTempJson[p.ToString()].AsObject;
                         for (int t = 1; t <= 9; t++) {
                             bool isTemp = obj[t.ToString()].AsBool;
                             if (isTemp) {
                                 this.SetNumber(x, y, t, true);
-                                isExistNumber = true;
+                                isExistTemp = true;
                             }
                         }
                     }
                     // This skips the plain SetNumber below, which would otherwise run with isTemp
                     // false after the marks were restored.
-                    if (isExistNumber) {
+                    if (isExistTemp) {
                         continue;
                     }
                 }
             }
 
-            this.SetNumber(x, y, n1, false);
+            this.SetNumber(x, y, no, false);
         }
 
         // バックアップデータは使用したら消す
@@ -272,8 +272,8 @@ public class Board : MonoBehaviour, IPointerClickHandler {
 
     private int CountNumber(int no){
         int ret = 0;
-        for (int y = 0; y < 9; y++) {
-            for (int x = 0; x < 9; x++) {
+        for (int y = 0; y < CELL_COUNT; y++) {
+            for (int x = 0; x < CELL_COUNT; x++) {
                 if (this.numbers[x, y] != no) {
                     continue;
                 }
@@ -295,7 +295,7 @@ public class Board : MonoBehaviour, IPointerClickHandler {
         Vector2 pos = GetWorldPos(x, y);
         pos.x += this.cellSize.x / 2;
         pos.y += this.cellSize.y / 2;
-        var prefabObj = Instantiate(prefabNumberRect, pos, Quaternion.identity) as GameObject;
+        var prefabObj = Instantiate(prefabNumberRect, pos, Quaternion.identity);
         var retObj = prefabObj.GetComponent<NumberRect>();
 
         this.numberObjectMap[idx] = retObj;
@@ -306,8 +306,7 @@ public class Board : MonoBehaviour, IPointerClickHandler {
     /// Row-major index that matches string position p, e.g. (2, 1) gives 11.
     /// </summary>
     private int GetNumberIndex(int x, int y) {
-        int ret = y * CELL_COUNT + x;
-        return ret;
+        return y * CELL_COUNT + x;
     }
 
     /// <summary>

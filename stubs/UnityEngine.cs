@@ -35,10 +35,10 @@ namespace UnityEngine {
     public class Object {
         public string name;
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-            GameObject copy = ((GameObject)original).Clone(null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
+            GameObject copy = (original as GameObject).Clone(null);
             copy.transform.position = position;
-            return copy;
+            return copy as T;
         }
 
         /// <summary>
