@@ -41,7 +41,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J1_OpenStageFixesGivensAndNamesThePointerCell() {
+    public void OpenStageFixesGivensAndNamesThePointerCell() {
         string shown = Play("scene Stage 2", "show");
         Assert.Equal("01/06* ", Cell(shown, 0, 0));
         Assert.Equal("  .    ", Cell(shown, 5, 0));
@@ -49,13 +49,13 @@ public class JobTests {
     }
 
     [Fact]
-    public void J2_TapMovesThePointerCountingRowsFromTheTop() {
+    public void TapMovesThePointerCountingRowsFromTheTop() {
         Assert.Contains("pointer: 1,0\nname: うみ", Play("scene Stage 1", "tap 150 850", "show"));
         Assert.Contains("pointer: 8,8\nname: あおい", Play("tap 850 50", "show"));
     }
 
     [Fact]
-    public void J3_PutAndEraseSetTheCompletionMark() {
+    public void PutAndEraseSetTheCompletionMark() {
         string shown = Play("scene Stage 1", "tap 250 850", "press Board SetNumber 4", "show");
         Assert.Equal("01/04  ", Cell(shown, 2, 0));
         Assert.Contains("name: えま\ncomplete: 4\n", shown);
@@ -74,7 +74,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J4_InputModeTogglesPencilMarksAndAValueDropsThem() {
+    public void InputModeTogglesPencilMarksAndAValueDropsThem() {
         string shown = Play("scene Stage 1", "tap 250 850", "press Board SetNumber 6", "toggle InputMode",
                             "press Board SetNumber 2", "press Board SetNumber 7", "press Board SetNumber 2", "show");
         Assert.Equal("  .    ", Cell(shown, 2, 0));
@@ -83,7 +83,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J5_EasilyViewableHighlightsThePointerCellsCharacter() {
+    public void EasilyViewableHighlightsThePointerCellsCharacter() {
         string shown = Play("scene Stage 1", "press Board SetEasilyViewable", "show");
         Assert.Equal(6, shown.Split("01/05*#").Length - 1);
         Assert.Equal(6, shown.Count(c => c == '#'));
@@ -94,20 +94,20 @@ public class JobTests {
     }
 
     [Fact]
-    public void J6_ClearOnlyWhenEveryCellMatchesTheAnswer() {
+    public void ClearOnlyWhenEveryCellMatchesTheAnswer() {
         Assert.Equal("scene: Stage\nFalse\nTrue\nFalse\n", Play("scene Stage 1", "press Board IsClear", "press Board SetClearData",
             "press Board IsClear", "tap 250 850", "press Board SetNumber 0", "press Board IsClear"));
     }
 
     [Fact]
-    public void J7_SetClearDataFillsTheAnswerAndEveryMark() {
+    public void SetClearDataFillsTheAnswerAndEveryMark() {
         string shown = Play("scene Stage 1", "press Board SetClearData", "show");
         Assert.Equal("01/04  ", Cell(shown, 2, 0));
         Assert.Contains("complete: 1 2 3 4 5 6 7 8 9\n", shown);
     }
 
     [Fact]
-    public void J8_SuspendedValuesAndMarksComeBackOnce() {
+    public void SuspendedValuesAndMarksComeBackOnce() {
         Play("scene Stage 1", "tap 250 850", "press Board SetNumber 4", "toggle InputMode", "tap 350 850",
              "press Board SetNumber 2", "press Board SaveSuspendData");
         string shown = Play("scene Stage 1", "show");
@@ -128,7 +128,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J9_CharaEditShowsSlotsGroupsAndLockedCandidates() {
+    public void CharaEditShowsSlotsGroupsAndLockedCandidates() {
         string shown = Play("scene CharaEdit", "show");
         Assert.Contains("slots: 1:01/01 あおい*  2:01/02 いちか  ", shown);
         Assert.Contains("group: さくら組 (さくら組, もみじ組)\n", shown);
@@ -137,7 +137,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J10_ChangingGroupRedrawsCandidatesAndClearsTheChoice() {
+    public void ChangingGroupRedrawsCandidatesAndClearsTheChoice() {
         string shown = Play("scene CharaEdit", "press CharaEditManager OnClickReplacedChara 2", "select GroupList 1", "show");
         Assert.Contains("group: もみじ組 ", shown);
         Assert.Contains("candidates: 1:lock ロック中  2:lock ロック中  3:lock ロック中  4:lock ロック中  5:lock ロック中  6:-  ", shown);
@@ -145,7 +145,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J11_ChoosingASlotOrACandidatePreviewsIt() {
+    public void ChoosingASlotOrACandidatePreviewsIt() {
         string shown = Play("scene CharaEdit", "press CharaEditManager OnClickCurrentChara 3",
                             "press CharaEditManager OnClickReplacedChara 10", "show");
         Assert.Contains("3:01/03 うみ*", shown);
@@ -153,7 +153,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J12_UpdateReplacesTheSlotForTheStageToo() {
+    public void UpdateReplacesTheSlotForTheStageToo() {
         string shown = Play("press Prefs UnlockChara 01 10", "scene CharaEdit",
                             "press CharaEditManager OnClickReplacedChara 10", "press CharaEditManager OnClickUpdate", "show");
         Assert.Contains("slots: 1:01/10 こはる*", shown);
@@ -175,14 +175,14 @@ public class JobTests {
     }
 
     [Fact]
-    public void J13_BackLeavesForTitleAndRowForStage() {
+    public void BackLeavesForTitleAndRowForStage() {
         Assert.EndsWith("scene: Title\n", Play("scene CharaEdit", "key Escape"));
         Assert.EndsWith("scene: Title\n", Play("scene CharaEdit", "press CharaEditManager OnClickBack"));
         Assert.EndsWith("scene: Stage\n", Play("scene CharaEdit", "press CharaEditManager OnClickRow 01"));
     }
 
     [Fact]
-    public void J14_ShareAndReviewFollowThePlatform() {
+    public void ShareAndReviewFollowThePlatform() {
         Assert.Equal("share: " + GameDefine.NAME + " " + GameDefine.ANDROID_URL + "\n", Play("press MarketingUtils Share"));
         Assert.Equal("", Play("press MarketingUtils Review"));
         Assert.Equal("open: " + GameDefine.ANDROID_URL + "\n", Play("platform Android", "press MarketingUtils Review"));
@@ -191,7 +191,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J15_JsonUtilsLooksUpTheData() {
+    public void JsonUtilsLooksUpTheData() {
         Assert.Equal(2, JsonUtils.GetStageCount());
         Assert.Equal(81, ((string)JsonUtils.GetQuestion("2")).Length);
         Assert.StartsWith("534678912", JsonUtils.GetAnswer("1"));
